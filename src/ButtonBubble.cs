@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Pool of bubble images taken from the children; a child at zero scale is free, and Reset returns

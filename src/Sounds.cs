@@ -1,8 +1,6 @@
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Com.LuisPedroFonseca.ProCamera2D;
 using System.Collections;
 
 public enum Music
