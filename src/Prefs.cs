@@ -138,7 +138,8 @@ public class Prefs : DataBehaviour
 		if (Instance.pref_dailyChallengeDone[lvlID] == 0)
 		{
 			Instance.pref_dailyChallengeDone[lvlID]++;
-			Instance.pref_dailyChallengeDone_indices[Instance.pref_dailyChallengeDone_indices_length.val++] = lvlID;
+			Instance.pref_dailyChallengeDone_indices[Instance.pref_dailyChallengeDone_indices_length.val] = lvlID;
+			Instance.pref_dailyChallengeDone_indices_length.val++;
 			if(incrLvlDone) Instance.pref_nbLvlsDone.val++;
 		}
 	}
