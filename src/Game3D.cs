@@ -171,7 +171,8 @@ public class Game3D : Game
         {
             Game.Instance.firstStepTuto = Game.Instance.onTuto = false;
 
-            if (!isDaily)
+            // The tutorial reads its moves from the level lists, so there is none without them.
+            if (!isDaily && levelsList != null)
                 for (int i = 0; i < maxNbTuto; i++)
                     if (Game.Instance.currentLevel == levelsTuto[i] && Prefs.Instance.pref_tutoDone[i] == 0)
                     {
@@ -843,6 +844,36 @@ public class Game3D : Game
         if (Game.clickLocked) return;
 
         SetSolution(true);
+    }
+
+    /// <summary>
+    /// The hint button: a hint already taken for this level shows the solution again; else a ready
+    /// video is watched and VideoSolutionCallBack decides; else the sliding puzzle opens over the
+    /// level.
+    /// </summary>
+    public void ClickHint()
+    {
+        if (check_HintAlreadyAsked())
+            BtnSolution();
+        else if (VideoReward.Instance.IsReady())
+        {
+            Game.isWatchingVideo = true;
+
+            if (isDaily)
+                CommonAnalytics.TrackUnityAds("Hint/DailyChallenge/" + dailyLvlID().ToString("D4"));
+            else
+                CommonAnalytics.TrackUnityAds("Hint/" + currentLevel.ToString("D4"));
+
+            VideoReward.Instance.Show(VideoSolutionCallBack);
+        }
+        else
+        {
+            if (useTimer)
+                Sounds.Instance.StopSoundLoop(SFX.Timer);
+
+            ingame.SetActive(false);
+            puzzle.SetActive(true);
+        }
     }
 
     public void Puzzle_ClickBack()
