@@ -79,6 +79,20 @@ public static class Program
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             Console.WriteLine(Path(text.transform) + ": " + text.text);
 
+        foreach (Selectable selectable in UnityEngine.Object.FindObjectsOfType<Selectable>())
+        {
+            if (selectable is Slider slider)
+                Console.WriteLine(Path(slider.transform) + ": " + slider.value.ToString("0.00"));
+            else if (!selectable.interactable)
+                Console.WriteLine(Path(selectable.transform) + ": off");
+        }
+        foreach (SoundsBtnPlayerPref sound in UnityEngine.Object.FindObjectsOfType<SoundsBtnPlayerPref>())
+            if (sound.switchBtnState)
+                Console.WriteLine(Path(sound.transform) + ": " + (sound.Btn.sprite == sound.BtnImages[0] ? "on" : "off"));
+        CalendarDayButton[] days = UnityEngine.Object.FindObjectsOfType<CalendarDayButton>();
+        if (days.Length > 0)
+            Console.WriteLine("days: " + string.Join(" ", days.Select(Day)));
+
         GameObject canvas = Driver.Find("Canvas");
         List<string> screens = new List<string>();
         foreach (Transform child in canvas.transform)
@@ -138,6 +152,16 @@ public static class Program
         }
         if (wraps.Count > 0)
             Console.WriteLine("wraps: " + string.Join(" ", wraps));
+    }
+
+    /// <summary>
+    /// A calendar day by its look: x locked for good, - not yet open, . open, * today, and v done.
+    /// </summary>
+    static string Day(CalendarDayButton day)
+    {
+        Color color = day.btnImg.color;
+        string state = color == day.BtnColors.ColorEverLocked ? "x" : color == day.BtnColors.ColorOff ? "-" : color == day.BtnColors.ColorCurrent ? "*" : ".";
+        return day.day.ToString("D2") + state + (day.SpriteDone.activeSelf ? "v" : "");
     }
 
     static string Initial(SlotTargetColor color)

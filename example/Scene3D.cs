@@ -238,8 +238,8 @@ public static class Scene3D
         game.btn_colors.gameObject.AddComponent<AdvancedButton>().onClick.AddListener(() => game.BtnChangeMode(false));
         Build.Button("LevelLeft", debug, ui, () => game.BtnChangeLevel(false));
         Build.Button("LevelRight", debug, ui, () => game.BtnChangeLevel(true));
-        Build.Button("Play", debug, ui, () => game.NewGame());
-        game.btn_next = Build.Button("Next", debug, ui, game.GoInGame, () => game.BtnNext(true)).gameObject;
+        Build.Button("Play", debug, ui, () => game.endGame.SetActive(false), () => game.NewGame());
+        game.btn_next = Build.Button("Next", debug, ui, () => game.endGame.SetActive(false), game.GoInGame, () => game.BtnNext(true)).gameObject;
         game.checkBoxHoles = Build.Ui("Loop", debug);
         game.checkBoxTimer = Build.Ui("Timer", debug);
         game.checkBoxMixColors = Build.Ui("Mix", debug);
