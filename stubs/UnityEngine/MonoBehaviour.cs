@@ -75,14 +75,12 @@ namespace UnityEngine
         internal bool done;
         int lastFrame = -1;
         double resumeAt = -1;
-        Coroutine waitFor;
 
         internal bool Ready
         {
             get
             {
                 if (done || lastFrame == Scene.frame) return false;
-                if (waitFor != null) return waitFor.done;
                 if (resumeAt >= 0) return Time.s_Time + 1e-6 >= resumeAt;
                 return true;
             }
@@ -91,7 +89,6 @@ namespace UnityEngine
         internal void Step()
         {
             lastFrame = Scene.frame;
-            waitFor = null;
             resumeAt = -1;
             object current;
             try
@@ -107,8 +104,6 @@ namespace UnityEngine
             }
             if (done) return;
             if (current is WaitForSeconds w) resumeAt = Time.s_Time + w.seconds;
-            else if (current is Coroutine c) waitFor = c;
-            else if (current is IEnumerator e) waitFor = owner.StartCoroutine(e);
         }
     }
 
@@ -132,18 +127,14 @@ namespace UnityEngine
         {
             MethodInfo m = Find(c.GetType(), name);
             if (m == null) return;
-            object result;
             try
             {
-                result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
+                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e);
-                return;
             }
-            if (result is IEnumerator routine && c is MonoBehaviour mb && mb.gameObject.activeInHierarchy)
-                mb.StartCoroutine(routine);
         }
     }
 }
