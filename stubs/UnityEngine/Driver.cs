@@ -166,49 +166,18 @@ namespace StandIn
         static Vector2 Centre { get { return new Vector2(Screen.width / 2f, Screen.height / 2f); } }
 
         /// A click on go: button down for one frame, then up for one frame.
-        public static void Tap(GameObject go)
-        {
-            Vector2 at = Centre;
-            var data = new PointerEventData();
-            bool ui = go.transform is RectTransform;
-            bool mouse = !ui || go.GetComponent<Collider2D>() != null || go.GetComponent<Collider>() != null;
-            bool pressed = false;
-
-            Input.Press(at);
-            Scene.inputEvents = () =>
-            {
-                pressed = Hit(go);
-                if (!pressed) return;
-                if (mouse) SendMouse(go, "OnMouseOver");
-                if (ui)
-                {
-                    Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
-                    Execute<IPointerDownHandler>(go, h => h.OnPointerDown(data));
-                }
-            };
-            Frame();
-
-            Input.Release(at);
-            Scene.inputEvents = () =>
-            {
-                if (!pressed) return;
-                if (ui)
-                {
-                    Execute<IPointerUpHandler>(go, h => h.OnPointerUp(data));
-                    Execute<IPointerClickHandler>(go, h => h.OnPointerClick(data));
-                    Execute<IPointerExitHandler>(go, h => h.OnPointerExit(data));
-                }
-                if (mouse) SendMouse(go, "OnMouseExit");
-            };
-            Frame();
-        }
+        public static void Tap(GameObject go) { Press(go, 0f, 0f, true); }
 
         /// A swipe on go by (dx, dy) screen pixels: down, five frames of moves, then up; no click.
-        public static void Drag(GameObject go, float dx, float dy)
+        public static void Drag(GameObject go, float dx, float dy) { Press(go, dx, dy, false); }
+
+        /// Button down on go for one frame, moves while held (a drag), then up for one frame,
+        /// with a click when it is a tap.
+        static void Press(GameObject go, float dx, float dy, bool click)
         {
-            const int steps = 5;
+            int steps = click ? 0 : 5;
             Vector2 start = Centre;
-            Vector2 step = new Vector2(dx / steps, dy / steps);
+            Vector2 step = new Vector2(dx / 5, dy / 5);
             var data = new PointerEventData();
             bool ui = go.transform is RectTransform;
             bool mouse = !ui || go.GetComponent<Collider2D>() != null || go.GetComponent<Collider>() != null;
@@ -230,8 +199,7 @@ namespace StandIn
 
             for (int i = 1; i <= steps; i++)
             {
-                Vector2 at = start + step * i;
-                Input.Hold(at);
+                Input.Hold(start + step * i);
                 Scene.inputEvents = () =>
                 {
                     data.delta = step;
@@ -240,8 +208,7 @@ namespace StandIn
                 Frame();
             }
 
-            Vector2 end = start + new Vector2(dx, dy);
-            Input.Release(end);
+            Input.Release(start + new Vector2(dx, dy));
             Scene.inputEvents = () =>
             {
                 data.delta = Vector2.zero;
@@ -249,6 +216,7 @@ namespace StandIn
                 if (ui)
                 {
                     Execute<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+                    if (click) Execute<IPointerClickHandler>(go, h => h.OnPointerClick(data));
                     Execute<IPointerExitHandler>(go, h => h.OnPointerExit(data));
                 }
                 if (mouse) SendMouse(go, "OnMouseExit");
