@@ -19,8 +19,8 @@ public static class Scene2D
         game.ui = ui;
         game.generateRandom = true;
         game.size = GameSize.Size05x05;
-        game.minTargets = 3;
-        game.maxTargets = 7;
+        game.minTargets = 2;
+        game.maxTargets = 40;
         game.minColors = 2;
         game.maxColors = 3;
         game.typeColor = new Color[] { new Color(0.9f, 0.2f, 0.2f), new Color(0.2f, 0.4f, 0.9f), new Color(0.95f, 0.85f, 0.2f) };
@@ -35,7 +35,7 @@ public static class Scene2D
         game.stock = stock.transform;
 
         game.txt_targets = Build.Label("Targets", board);
-        game.txt_timer = Build.Label("Timer", board);
+        game.txt_timer = Build.Label("TimerText", board);
         game.timerJauge = Build.Slider("TimerGauge", board);
         game.txt_gameSize = Build.Label("Size", board);
         game.txt_gameLevel = Build.Label("LevelNumber", board);
