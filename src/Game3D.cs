@@ -847,12 +847,14 @@ public class Game3D : Game
     }
 
     /// <summary>
-    /// The hint button: a hint already taken for this level shows the solution again; else a ready
-    /// video is watched and VideoSolutionCallBack decides; else the sliding puzzle opens over the
-    /// level.
+    /// The hint button, shut while clicks are locked: a hint already taken for this level shows the
+    /// solution again; else a ready video is watched and VideoSolutionCallBack decides; else the
+    /// sliding puzzle opens over the level.
     /// </summary>
     public void ClickHint()
     {
+        if (Game.clickLocked) return;
+
         if (check_HintAlreadyAsked())
             BtnSolution();
         else if (VideoReward.Instance.IsReady())

@@ -49,6 +49,17 @@ public class HintTests
     }
 
     [Fact]
+    public void HintDoesNothingOnceTheLevelIsSolved()
+    {
+        Play.Start3D();
+        Play.Level(2);
+        Play.SolveLevel(2);
+        Play.Tap("Canvas/InGame/Hint");
+        Assert.False(Game.game3D.puzzle.activeSelf);
+        Assert.Equal(0, Prefs.Instance.pref_lastLevelWithHint.val);
+    }
+
+    [Fact]
     public void ThePuzzleSolvedByUndoingItsShuffleShowsTheSolution()
     {
         Play.Start3D();
