@@ -54,6 +54,17 @@ public static class Build
         return button;
     }
 
+    /// <summary>
+    /// A button whose ButtonChangeChilds colours its elements by the button's state.
+    /// </summary>
+    public static ButtonChangeChilds ColoredButton(string name, Transform parent, UI ui, UnityAction onClick)
+    {
+        AdvancedButton button = Button(name, parent, ui, onClick);
+        ButtonChangeChilds colors = button.gameObject.AddComponent<ButtonChangeChilds>();
+        colors.advancedButton = button;
+        return colors;
+    }
+
     public static Slider Slider(string name, Transform parent)
     {
         Slider slider = Ui<Slider>(name, parent);

@@ -41,8 +41,8 @@ public static class Scene2D
         game.txt_gameLevel = Build.Label("LevelNumber", board);
         game.btnSizeLeft = Build.Button("SizeLeft", board, ui, () => game.BtnChangeGameSize(false));
         game.btnSizeRight = Build.Button("SizeRight", board, ui, () => game.BtnChangeGameSize(true));
-        game.btn_classic = ModeButton("Classic", board, ui, () => game.BtnChangeMode(true));
-        game.btn_colors = ModeButton("Colors", board, ui, () => game.BtnChangeMode(false));
+        game.btn_classic = Build.ColoredButton("Classic", board, ui, () => game.BtnChangeMode(true));
+        game.btn_colors = Build.ColoredButton("Colors", board, ui, () => game.BtnChangeMode(false));
         game.checkBoxHoles = CheckBox("Loop", board, ui, () => game.SetHoles());
         game.checkBoxTimer = CheckBox("Timer", board, ui, () => game.SetTimer());
         game.checkBoxMixColors = CheckBox("Mix", board, ui, () => game.SetMixColors());
@@ -50,7 +50,7 @@ public static class Scene2D
         Build.Button("LevelRight", board, ui, () => game.BtnChangeLevel(true));
         Build.Button("LevelLeft10", board, ui, () => game.BtnChangeLevelX10(false));
         Build.Button("LevelRight10", board, ui, () => game.BtnChangeLevelX10(true));
-        game.btn_solution = ModeButton("Solution", board, ui, () => game.SetSolution(true));
+        game.btn_solution = Build.ColoredButton("Solution", board, ui, () => game.SetSolution(true));
         game.btn_solution.elements.Add(new ElementsChildColors());
         game.btn_next = Build.Button("Next", board, ui, () => game.goodJob.SetActive(false), game.GoInGame, () => game.BtnNext(true)).gameObject;
         Build.Button("Pause", board, ui, game.Pause);
@@ -70,14 +70,6 @@ public static class Scene2D
         game.prefab_slot = slot;
 
         Driver.EndLoad();
-    }
-
-    static ButtonChangeChilds ModeButton(string name, Transform parent, UI ui, UnityEngine.Events.UnityAction onClick)
-    {
-        AdvancedButton button = Build.Button(name, parent, ui, onClick);
-        ButtonChangeChilds colors = button.gameObject.AddComponent<ButtonChangeChilds>();
-        colors.advancedButton = button;
-        return colors;
     }
 
     static GameObject CheckBox(string name, Transform parent, UI ui, UnityEngine.Events.UnityAction onClick)

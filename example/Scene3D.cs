@@ -79,7 +79,13 @@ public static class Scene3D
         game.home = home;
         home.homeScreen = Build.Ui("HomeScreen", canvas.transform, withLists);
         Transform homeScreen = home.homeScreen.transform;
-        Build.Button("Play", homeScreen, ui, home.Play);
+        HomeButton("Play", homeScreen, ui, home.Play);
+        ButtonBubble bubbles = Build.Obj<ButtonBubble>("Bubbles", canvas.transform);
+        bubbles.cameraUI = Build.Obj<Camera>("UICamera", canvas.transform);
+        bubbles.scaleTo = Vector3.one;
+        bubbles.timeAnim = 0.4f;
+        for (int i = 0; i < 4; i++)
+            Build.Ui<Image>("Bubble" + i, bubbles.transform);
 
         InGame(game, canvas.transform, ui);
         Pause(game, canvas.transform, ui);
@@ -193,8 +199,28 @@ public static class Scene3D
         volume.slider.value = Prefs.Instance.pref_volSfx.val;
         Build.Button("Close", panel, ui, () => settings.SetActive(false));
 
-        Build.Button("Settings", home.homeScreen.transform, ui, () => settings.SetActive(true));
-        Build.Button("Daily", home.homeScreen.transform, ui, () => home.dailyChallenge.SetActive(true));
+        HomeButton("Settings", home.homeScreen.transform, ui, () => settings.SetActive(true));
+        HomeButton("Daily", home.homeScreen.transform, ui, () => home.dailyChallenge.SetActive(true));
+    }
+
+    /// <summary>
+    /// A home screen button: its image takes the state colours, and a bubble grows where it is
+    /// pressed, clipped by its mask.
+    /// </summary>
+    static void HomeButton(string name, Transform parent, UI ui, UnityEngine.Events.UnityAction onClick)
+    {
+        ButtonChangeChilds looks = Build.ColoredButton(name, parent, ui, onClick);
+        looks.elements.Add(new ElementsChildColors
+        {
+            GElement = looks.gameObject.AddComponent<Image>(),
+            NormalColor = new Color(0.2f, 0.6f, 0.9f),
+            HighlightedColor = new Color(0.35f, 0.7f, 0.95f),
+            PressedColor = new Color(0.15f, 0.45f, 0.7f),
+            DisabledColor = Color.grey,
+            Affected = true
+        });
+        looks.mask = looks.gameObject.AddComponent<Mask>();
+        looks.needBubble = true;
     }
 
     static void SoundButton(string name, Transform parent, UI ui, bool global, bool music, bool sfx)

@@ -192,4 +192,18 @@ public class PlayTests
         Play.Tap("Canvas/RatePrompt/No");
         Assert.True(Game.Instance.goodJob.activeSelf);
     }
+
+    [Fact]
+    public void AHomeButtonGrowsABubbleFromThePoolThatGoesBackAfterItsTime()
+    {
+        Play.Start3D();
+        Play.Tap("Canvas/HomeScreen/Settings");
+        Assert.Null(Driver.Find("Canvas/Bubbles/Bubble0"));
+        Transform bubble = Play.Find("Canvas/HomeScreen/Settings/Bubble0").transform;
+        Assert.NotEqual(Vector3.zero, bubble.localScale);
+
+        Driver.Run(0.5f);
+        Assert.Same(Play.Find("Canvas/Bubbles").transform, bubble.parent);
+        Assert.Equal(Vector3.zero, bubble.localScale);
+    }
 }

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public struct Touch
     {
+        internal Touch(Vector2 at) { position = at; }
         public Vector2 position { get; }
     }
 
@@ -10,7 +11,7 @@ namespace UnityEngine
     {
         static Vector3 s_MousePosition;
         static bool s_Down, s_Held, s_Up;
-        static readonly Touch[] s_Touches = new Touch[0];
+        static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
@@ -21,9 +22,10 @@ namespace UnityEngine
         public static int touchCount { get { return s_Touches.Length; } }
         public static Touch[] touches { get { return s_Touches; } }
 
-        internal static void Press(Vector2 at) { s_MousePosition = at; s_Down = true; s_Held = true; s_Up = false; }
-        internal static void Hold(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = true; s_Up = false; }
-        internal static void Release(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = false; s_Up = true; }
+        /// A press is one touch while it is held, where the pointer is.
+        internal static void Press(Vector2 at) { Hold(at); s_Down = true; }
+        internal static void Hold(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = true; s_Up = false; s_Touches = new[] { new Touch(at) }; }
+        internal static void Release(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = false; s_Up = true; s_Touches = new Touch[0]; }
 
         /// Button-down and button-up last one frame.
         internal static void EndFrame() { s_Down = false; s_Up = false; }
@@ -32,6 +34,7 @@ namespace UnityEngine
         {
             s_MousePosition = Vector3.zero;
             s_Down = s_Held = s_Up = false;
+            s_Touches = new Touch[0];
         }
     }
 }
