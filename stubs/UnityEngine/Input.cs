@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         static Vector3 s_MousePosition;
         static bool s_Down, s_Held, s_Up;
-        static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
@@ -19,13 +18,13 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && s_Held; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_Up; }
 
-        public static int touchCount { get { return s_Touches.Length; } }
-        public static Touch[] touches { get { return s_Touches; } }
-
         /// A press is one touch while it is held, where the pointer is.
-        internal static void Press(Vector2 at) { Hold(at); s_Down = true; }
-        internal static void Hold(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = true; s_Up = false; s_Touches = new[] { new Touch(at) }; }
-        internal static void Release(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = false; s_Up = true; s_Touches = new Touch[0]; }
+        public static int touchCount { get { return s_Held ? 1 : 0; } }
+        public static Touch[] touches { get { return s_Held ? new[] { new Touch(s_MousePosition) } : new Touch[0]; } }
+
+        internal static void Press(Vector2 at) { s_MousePosition = at; s_Down = true; s_Held = true; s_Up = false; }
+        internal static void Hold(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = true; s_Up = false; }
+        internal static void Release(Vector2 at) { s_MousePosition = at; s_Down = false; s_Held = false; s_Up = true; }
 
         /// Button-down and button-up last one frame.
         internal static void EndFrame() { s_Down = false; s_Up = false; }
@@ -34,7 +33,6 @@ namespace UnityEngine
         {
             s_MousePosition = Vector3.zero;
             s_Down = s_Held = s_Up = false;
-            s_Touches = new Touch[0];
         }
     }
 }
