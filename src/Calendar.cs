@@ -23,10 +23,8 @@ public class Calendar : MonoBehaviour {
     private void OnEnable () 
 	{
         date = DateTime.Now;
-		// Year and month are read as text through the current culture's calendar, which can differ
-		// from date.Year and date.Month.
-		Year = int.Parse(string.Format("{0:yyyy}", date));
-		Month = int.Parse(string.Format("{0:MM}", date));
+		Year = date.Year;
+		Month = date.Month;
 		
 		DateTime lastDayPlayedTmp = new DateTime (date.Year, date.Month, date.Day);
 

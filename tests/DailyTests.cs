@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -71,6 +72,21 @@ public class DailyTests
         Prefs.Instance.markDone(Calendar.GetLevelFromDate(install), true);
         Assert.True(Day(install.Day).SpriteDone.activeSelf);
         Assert.False(locked.SpriteDone.activeSelf);
+
+        // A device calendar of another era still opens on this month, its last.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try
+        {
+            Play.Tap("Canvas/DailyChallenge/Close");
+            Play.Tap("Canvas/HomeScreen/Daily");
+            Assert.Equal(Today.Year, Calendar.Year);
+            Assert.False(Play.Find("Canvas/DailyChallenge/Next").GetComponent<AdvancedButton>().interactable);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
