@@ -21,12 +21,14 @@ public class SoundsBtnPlayerPref : MonoBehaviour
 
 	public bool useSlider;
 	public Slider slider;
+	private System.Action<float> followSlider;
+	private System.Action<float> followState;
 
     private void Start()
     {
 		if (useSlider)
 		{
-            preference.f.onchange += delegate (float val) {
+            preference.f.onchange += followSlider = delegate (float val) {
                 slider.value = val;
             };
 			slider.onValueChanged.AddListener(OnSlider);
@@ -34,10 +36,17 @@ public class SoundsBtnPlayerPref : MonoBehaviour
 
 		if (switchBtnState)
 		{
-            preference.f.onchange += delegate (float val) {
+            preference.f.onchange += followState = delegate (float val) {
                 SetState(val > 0);
             };
 		}
+    }
+
+    private void OnDestroy()
+    {
+		// The preferences outlive this button, so their handlers go with it.
+		preference.f.onchange -= followSlider;
+		preference.f.onchange -= followState;
     }
 
     private void OnEnable()

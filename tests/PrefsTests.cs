@@ -3,6 +3,7 @@ using System.IO;
 using Cloud;
 using StandIn;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PrefsTests
@@ -93,6 +94,12 @@ public class PrefsTests
 
         Driver.Drag(Play.Find("Canvas/Settings/EffectsVolume/Slider"), 200f, 0f);
         Assert.Equal(0.5f, prefs.pref_volSfx.val, 3);
+
+        // A destroyed slider no longer follows the preference.
+        Slider slider = Play.Find("Canvas/Settings/EffectsVolume/Slider").GetComponent<Slider>();
+        UnityEngine.Object.Destroy(Play.Find("Canvas/Settings/EffectsVolume"));
+        prefs.pref_volSfx.val = 0.8f;
+        Assert.Equal(0.5f, slider.value, 3);
 
         // The home music plays at global x music, and follows a change.
         AudioSource music = SoundEventManager.I.findcfg(Sounds.Instance.music_home).sources[0];
