@@ -821,29 +821,28 @@ public class LevelsGenerator : MonoBehaviour {
 
                                     switch ((Dir)r) {
                                         case Dir.Top:
-                                            // Game.game2D.btns is indexed here by road index, not
-                                            // by a source's slot ID.
-                                            Game.game2D.btns[curID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            // The road's first slot, the one its sourceName names.
+                                            Game.game2D.btns[curID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[curID].pathesParams.top.pathColor = newColor;
-                                            Game.game2D.btns[targetID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            Game.game2D.btns[targetID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[targetID].pathesParams.bottom.pathColor = newColor;
                                             break;
                                         case Dir.Left:
-                                            Game.game2D.btns[curID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            Game.game2D.btns[curID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[curID].pathesParams.left.pathColor = newColor;
-                                            Game.game2D.btns[targetID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            Game.game2D.btns[targetID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[targetID].pathesParams.right.pathColor = newColor;
                                             break;
                                         case Dir.Bottom:
-                                            Game.game2D.btns[curID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            Game.game2D.btns[curID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[curID].pathesParams.bottom.pathColor = newColor;
-                                            Game.game2D.btns[targetID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            Game.game2D.btns[targetID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[targetID].pathesParams.top.pathColor = newColor;
                                             break;
                                         case Dir.Right:
-                                            Game.game2D.btns[curID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            Game.game2D.btns[curID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[curID].pathesParams.right.pathColor = newColor;
-                                            Game.game2D.btns[targetID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                                            Game.game2D.btns[targetID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                                             Game.game2D.btns[targetID].pathesParams.left.pathColor = newColor;
                                             break;
                                     }
@@ -932,36 +931,36 @@ public class LevelsGenerator : MonoBehaviour {
                             Game.game2D.btns[curID].pathesParams.top.pathOpened = true;
                             Game.game2D.btns[targetID].pathesParams.bottom.pathOpened = true;
 
-                            Game.game2D.btns[curID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[curID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[curID].pathesParams.top.pathColor = Game.game2D.btns[curID].mainColor;
-                            Game.game2D.btns[targetID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[targetID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[targetID].pathesParams.bottom.pathColor = Game.game2D.btns[curID].mainColor;
                             break;
                         case Dir.Left:
                             Game.game2D.btns[curID].pathesParams.left.pathOpened = true;
                             Game.game2D.btns[targetID].pathesParams.right.pathOpened = true;
 
-                            Game.game2D.btns[curID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[curID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[curID].pathesParams.left.pathColor = Game.game2D.btns[curID].mainColor;
-                            Game.game2D.btns[targetID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[targetID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[targetID].pathesParams.right.pathColor = Game.game2D.btns[curID].mainColor;
                             break;
                         case Dir.Bottom:
                             Game.game2D.btns[curID].pathesParams.bottom.pathOpened = true;
                             Game.game2D.btns[targetID].pathesParams.top.pathOpened = true;
 
-                            Game.game2D.btns[curID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[curID].pathesParams.bottom.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[curID].pathesParams.bottom.pathColor = Game.game2D.btns[curID].mainColor;
-                            Game.game2D.btns[targetID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[targetID].pathesParams.top.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[targetID].pathesParams.top.pathColor = Game.game2D.btns[curID].mainColor;
                             break;
                         case Dir.Right:
                             Game.game2D.btns[curID].pathesParams.right.pathOpened = true;
                             Game.game2D.btns[targetID].pathesParams.left.pathOpened = true;
 
-                            Game.game2D.btns[curID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[curID].pathesParams.right.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[curID].pathesParams.right.pathColor = Game.game2D.btns[curID].mainColor;
-                            Game.game2D.btns[targetID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[icurRoad]);
+                            Game.game2D.btns[targetID].pathesParams.left.sourcesLinked.Add(Game.game2D.btns[chemins.roads[icurRoad].road[0]]);
                             Game.game2D.btns[targetID].pathesParams.left.pathColor = Game.game2D.btns[curID].mainColor;
                             break;
                     }
