@@ -116,9 +116,9 @@ public class ButtonBubble : MonoBehaviour
 			                    targetImageColor.a);
 			
 			rects[id].localScale = scaleFrom + (scaleTo * scaleRatio - scaleFrom) * curveScale.Evaluate(lerp);
-			imgs[id].color = new Color(colorFrom.r + (colorTo.r - colorFrom.r) * curveScale.Evaluate(lerp),
-			                           colorFrom.g + (colorTo.g - colorFrom.g) * curveScale.Evaluate(lerp),
-			                           colorFrom.b + (colorTo.b - colorFrom.b) * curveScale.Evaluate(lerp), 
+			imgs[id].color = new Color(colorFrom.r + (colorTo.r - colorFrom.r) * curveColor.Evaluate(lerp),
+			                           colorFrom.g + (colorTo.g - colorFrom.g) * curveColor.Evaluate(lerp),
+			                           colorFrom.b + (colorTo.b - colorFrom.b) * curveColor.Evaluate(lerp), 
 			                           alphaFrom + (alphaTo - alphaFrom) * curveColor.Evaluate(lerp));
 			
 			yield return 0;

@@ -139,7 +139,7 @@ public class ButtonChangeChilds : MonoBehaviour, IEventSystemHandler, IPointerDo
 		{
 			advancedButton.enabled = false;
 			onBtn = false;
-			switchColors(buttonState.normal);
+			isDisabled(!advancedButton.interactable);
 		}
 	}
 	

@@ -722,10 +722,9 @@ public class Game3D : Game
 
         txt_targets.text = NbConnected + "/" + NbTargets;
 
-        // The daily target text is only refreshed when not complete. On completion it keeps the
-        // previous count.
         if (NbConnected == NbTargets)
         {
+            txt_targetDaily.text = txt_targets.text;
             CheckGoodJob();
         }
         else
@@ -1051,7 +1050,6 @@ public class Game3D : Game
                 Prefs.Instance.pref_allLvlsDone.val++;
                 endGame.SetActive(true);
                 txt_endGame.text = TextManager.translate["res_endgames"].Replace("%1s", TextManager.translate["app_name"]);
-                CommonAnalytics.TrackEndScreen();
             }
             else
                 goodJob.SetActive(true);

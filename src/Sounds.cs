@@ -138,7 +138,8 @@ public class Sounds : MonoBehaviour
     public void PlaySoundLoopFor(SFX sfx, float delay = 0, float startTime = 0, float time = 0f, float timeFadeOut = 0f)
     {
         PlaySoundLoop(sfx, delay, startTime);
-        // Set timer to stop Sound
+        // Set timer to stop Sound, in place of an earlier one still waiting
+        if (loopingSound != null) StopCoroutine(loopingSound);
         StartCoroutine(loopingSound = delayStopLoopAuto(sfx, time, timeFadeOut));
     }
      
