@@ -644,7 +644,7 @@ public class Game : MonoBehaviour
                 {
                     currentLevel++;
                 }
-                else if (sizeData != null && currentLevel == sizeData.Length && (int)size < 7)
+                else if (sizeData != null && currentLevel == sizeData.Length && size < GameSize.Size10x10)
                 {
                     BtnChangeGameSize(true);
                     currentLevel = 1;
@@ -1059,10 +1059,6 @@ public class Game : MonoBehaviour
             checkBoxMixColors.SetActive(useMixColors);
         }
     }
-
-    static Dictionary<string, int> tp;
-
-    static Dictionary<string, int> tq;
 
     /// <summary>
     /// Slots are indexed row-major with width gameSize.x. For example, on a 5-wide board slot 7 has

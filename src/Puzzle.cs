@@ -114,7 +114,7 @@ public class Puzzle : MonoBehaviour
         for (int i = 0; i < soluceLength; i++)
         {
             //0:Top,1:Left,2:Bottom,3:Right
-            int moveToDir = (int)Random.Range(0, 4);
+            int moveToDir = Random.Range(0, 4);
 
             //直前の移動を戻さない
             if (i > 0 && moveToDir == wantingIgnoreDir)

@@ -10,7 +10,7 @@ public class SetGrid : MonoBehaviour
 	/// <summary>
 	/// Adds a GridLayoutGroup when none is present, so this component always has a grid to size.
 	/// </summary>
-	GridLayoutGroup grid { get { return (bool)GetComponent<GridLayoutGroup>() ? GetComponent<GridLayoutGroup>() : gameObject.AddComponent<GridLayoutGroup>(); } }
+	GridLayoutGroup grid { get { return GetComponent<GridLayoutGroup>() ? GetComponent<GridLayoutGroup>() : gameObject.AddComponent<GridLayoutGroup>(); } }
 	RectTransform rect { get { return GetComponent<RectTransform>(); } }
 
 	private void OnEnable()
