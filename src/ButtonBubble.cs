@@ -91,8 +91,8 @@ public class ButtonBubble : MonoBehaviour
 		// parent, so the parent width is added back.
 		if (targetSize <= 0)
 		{
-			RectTransform Trect = target.GetComponent<RectTransform>();
-			targetSize = Trect.parent.GetComponent<RectTransform>().sizeDelta.x + Trect.sizeDelta.x;
+			RectTransform targetRect = target.GetComponent<RectTransform>();
+			targetSize = targetRect.parent.GetComponent<RectTransform>().sizeDelta.x + targetRect.sizeDelta.x;
 		}
 		// Divides by half the bubble width, so the final scale makes the bubble about twice the
 		// target width: a 100 wide target and 50 wide bubble give ratio 4.

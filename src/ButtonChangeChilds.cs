@@ -204,13 +204,12 @@ public class ButtonChangeChilds : MonoBehaviour, IEventSystemHandler, IPointerDo
 						// Needs at least one element; an empty list throws here.
 						elementBubble = elements[0];
 					}
-					int t = -1;
 					// The newest touch is taken as the one that pressed the button; with no touch
 					// this is -1 and Click returns early.
-					t = Input.touchCount - 1;
+					int touchID = Input.touchCount - 1;
 					
 					// Needs mask to be assigned, since the bubble is parented under it.
-					bubblesFx.Click(mask.transform, elementBubble, t);
+					bubblesFx.Click(mask.transform, elementBubble, touchID);
 				}
 			}
 		}

@@ -29,9 +29,9 @@ public class SwitchPubType : MonoBehaviour
 	{
 		// Converts the longer screen side from pixels to 160-dpi units. For example, 1920 px at
 		// 480 dpi gives 640.
-		float tmp = Mathf.Max(Screen.width, Screen.height) * 160 / PluginScript.Instance.dpi();
+		float longSide = Mathf.Max(Screen.width, Screen.height) * 160 / PluginScript.Instance.dpi();
 		// With ads off, or on a screen of 530 units or less, the pansPt set is used.
-		if (!PluginScript.Instance.pub || tmp <= 530.0f)
+		if (!PluginScript.Instance.pub || longSide <= 530.0f)
 		{
 			//bigsquare
 			return true;
