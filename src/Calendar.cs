@@ -192,7 +192,7 @@ public class Calendar : MonoBehaviour {
     {
         // Takes date formats from the first culture whose English name starts with the system
         // language name, or the current culture when none matches.
-        DateTimeFormatInfo i = null;
+        DateTimeFormatInfo formatInfo = null;
         CultureInfo[] cultures = CultureInfo.GetCultures(CultureTypes.AllCultures);
         foreach (CultureInfo cultureInfo in cultures)
         {
@@ -200,7 +200,7 @@ public class Calendar : MonoBehaviour {
             {
                 if (cultureInfo.EnglishName.ToLower().StartsWith(Application.systemLanguage.ToString().ToLower()))
                 {
-                    i = cultureInfo.DateTimeFormat;
+                    formatInfo = cultureInfo.DateTimeFormat;
                     break;
                 }
             }
@@ -209,8 +209,8 @@ public class Calendar : MonoBehaviour {
 
             }
         }
-        if (i == null)
-            i = DateTimeFormatInfo.CurrentInfo;
+        if (formatInfo == null)
+            formatInfo = DateTimeFormatInfo.CurrentInfo;
 
         string result = string.Empty;
         switch (_format)
@@ -219,19 +219,19 @@ public class Calendar : MonoBehaviour {
                 result = _date.Year.ToString();
                 break;
             case (DayFormat.YearMonth):
-                result = _date.ToString(i.YearMonthPattern, i);
+                result = _date.ToString(formatInfo.YearMonthPattern, formatInfo);
                 break;
             case (DayFormat.YearMonthDay):
-                string _month = i.GetMonthName(_date.Month);
+                string _month = formatInfo.GetMonthName(_date.Month);
                 // Replaces the month name in the year-month pattern with the month-day text to get
                 // a full date.
-                result = _date.ToString(i.YearMonthPattern, i).Replace(_month, _date.ToString(i.MonthDayPattern, i));
+                result = _date.ToString(formatInfo.YearMonthPattern, formatInfo).Replace(_month, _date.ToString(formatInfo.MonthDayPattern, formatInfo));
                 break;
             case (DayFormat.Month):
-                result = i.GetMonthName(_date.Month);
+                result = formatInfo.GetMonthName(_date.Month);
                 break;
             case (DayFormat.MonthDay):
-                result = _date.ToString(i.MonthDayPattern, i);
+                result = _date.ToString(formatInfo.MonthDayPattern, formatInfo);
                 break;
             case (DayFormat.Day):
                 result = _date.Day.ToString();

@@ -47,7 +47,7 @@ public class CalendarDayButton : MonoBehaviour {
     /// </summary>
     void StateChange(int index, int value)
     {
-		if (index != daysPassed())
+		if (index != dailyLvlID())
 			return;
 
 		if (value > 0)
@@ -128,7 +128,7 @@ public class CalendarDayButton : MonoBehaviour {
         }
 
 		// Reads the stored flag so the done mark is right when the calendar opens.
-		StateChange(daysPassed(), Prefs.Instance.pref_dailyChallengeDone[daysPassed()]);
+		StateChange(dailyLvlID(), Prefs.Instance.pref_dailyChallengeDone[dailyLvlID()]);
     }
 
     /// <summary>
@@ -149,7 +149,7 @@ public class CalendarDayButton : MonoBehaviour {
 	/// <summary>
 	/// Days sharing a level number, which repeats every nbMaxDailyLevels days, share one done flag.
 	/// </summary>
-	private int daysPassed()
+	private int dailyLvlID()
 	{		
 		DateTime dateClick = new DateTime(year, month, day);	
 		return Calendar.GetLevelFromDate( dateClick);

@@ -515,11 +515,11 @@ public class Game3D : Game
 
         BuissonCollider[] foundBuissons = FindObjectsOfType<BuissonCollider>();
         // Exactly one bush found in the scene gets the squirrel, unless there are none.
-        int idT = UnityEngine.Random.Range(0, foundBuissons.Length);
+        int squirrelID = UnityEngine.Random.Range(0, foundBuissons.Length);
 
         for (int i = 0; i < foundBuissons.Length; i++)
         {
-            if (i == idT)
+            if (i == squirrelID)
                 foundBuissons[i].containSquirell = true;
             else
                 foundBuissons[i].containSquirell = false;

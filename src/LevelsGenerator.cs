@@ -1301,16 +1301,15 @@ public class LevelsGenerator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Despite the local name, this counts the sides with no neighbour, meaning grid edges that
-    /// have not been linked by a hole.
+    /// Counts the sides with no neighbour, meaning grid edges that have not been linked by a hole.
     /// </summary>
     public static int NbPasDispo(int slotID) {
-        int nbLibre = 0;
+        int nbNotAvailable = 0;
         for(int i = 0; i < 4; i++) {
             if (Game.FindTargetID(slotID, (Dir)i) == -1) {
-                nbLibre++;
+                nbNotAvailable++;
             } 
         }
-        return nbLibre;
+        return nbNotAvailable;
     }
 }

@@ -19,7 +19,7 @@ public class TileMove : MonoBehaviour,IPointerDownHandler
     /// </summary>
     float minDist { get { return Screen.width*0.1f; } }
 
-    UnityEngine.UI.Selectable s { get { return GetComponent<UnityEngine.UI.Selectable>(); } }
+    UnityEngine.UI.Selectable selectable { get { return GetComponent<UnityEngine.UI.Selectable>(); } }
     AdvancedButton adv { get { return GetComponent<AdvancedButton>(); } }
 
     IEnumerator anim;
@@ -38,7 +38,7 @@ public class TileMove : MonoBehaviour,IPointerDownHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        if (s.IsInteractable() && s.IsActive())
+        if (selectable.IsInteractable() && selectable.IsActive())
         {
             if (adv.ui == null || !adv.ui.inAnim)
                 OnClick();
@@ -85,18 +85,18 @@ public class TileMove : MonoBehaviour,IPointerDownHandler
                 }
             }
 
-            int ofSlot = puzzle.checkDir(slotID, dir);
+            int targetSlot = puzzle.checkDir(slotID, dir);
 
-            if (ofSlot == -1) return;
+            if (targetSlot == -1) return;
 
             // A tile moves only into the empty neighbour. Reparenting keeps its world position, so
             // the coroutine then slides it to the slot's rest position.
-            if (puzzle.slots[ofSlot].isEmpty)
+            if (puzzle.slots[targetSlot].isEmpty)
             {
-                transform.SetParent(puzzle.slots[ofSlot].slot);
+                transform.SetParent(puzzle.slots[targetSlot].slot);
                 transform.localScale = Vector3.one;
                 puzzle.slots[slotID].isEmpty = true;
-                puzzle.slots[ofSlot].isEmpty = false;
+                puzzle.slots[targetSlot].isEmpty = false;
                 puzzle.isMoving = true;
                 StartCoroutine(anim = move());
             }
