@@ -117,8 +117,8 @@ public class Game3D : Game
 
         base.GoInGame();
 
-        normalUI.SetActive(isDaily ? false : true);
-        dailyUI.SetActive(isDaily ? true : false);
+        normalUI.SetActive(!isDaily);
+        dailyUI.SetActive(isDaily);
         home.dailyChallenge.SetActive(false);
         goodJob.SetActive(false);
         gameOver.SetActive(false);
@@ -756,27 +756,27 @@ public class Game3D : Game
         // The fourth ':'-separated field holds the tile list. Characters at index 2 of each '_'
         // entry are rotations.
         string lData = _lDatas[3];
-        string[] curLevelDoneData = lData.Split("_".ToCharArray());
+        string[] curLevelData = lData.Split("_".ToCharArray());
 
-        List<int> nbRotatesDone = new List<int>();
-        for (int i = 0; i < curLevelDoneData.Length; i++)
+        List<int> startRotates = new List<int>();
+        for (int i = 0; i < curLevelData.Length; i++)
         {
-            nbRotatesDone.Add(int.Parse(curLevelDoneData[i].Substring(2, 1)));
+            startRotates.Add(int.Parse(curLevelData[i].Substring(2, 1)));
         }
 
         string[] allSoluces = solucesList.text.Split("\n".ToCharArray());
         string curSoluceDatas = allSoluces[currentLevel - 1];
         string[] _sDatas = curSoluceDatas.Split(":".ToCharArray());
         string sData = _sDatas[3];
-        string[] curLevelData = sData.Split("_".ToCharArray());
+        string[] curSoluceData = sData.Split("_".ToCharArray());
         List<int> nbRotates = new List<int>();
         listTutoMoves.Clear();
 
-        for (int j = 0; j < curLevelData.Length; j++)
+        for (int j = 0; j < curSoluceData.Length; j++)
         {
-            int initRotate = int.Parse(curLevelData[j].Substring(2, 1));
-            int nbTotal = nbRotatesDone[j] - initRotate;
-            // Brings a negative difference back into 0..3. Example: done 1, initial 3 gives -2;
+            int soluceRotate = int.Parse(curSoluceData[j].Substring(2, 1));
+            int nbTotal = startRotates[j] - soluceRotate;
+            // Brings a negative difference back into 0..3. Example: start 1, solution 3 gives -2;
             // the integer division -2/4 is 0, so 4*(0+1) is added and the result is 2.
             if (nbTotal < 0)
                 nbTotal += 4 * (Mathf.Abs(Mathf.CeilToInt(nbTotal / 4)) + 1);
