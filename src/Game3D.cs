@@ -721,15 +721,11 @@ public class Game3D : Game
         }
 
         txt_targets.text = NbConnected + "/" + NbTargets;
+        txt_targetDaily.text = txt_targets.text;
 
         if (NbConnected == NbTargets)
         {
-            txt_targetDaily.text = txt_targets.text;
             CheckGoodJob();
-        }
-        else
-        {
-            txt_targetDaily.text = txt_targets.text;
         }
 
         // The tutorial starts from the first full link check after Reset flagged it. StartTuto
